@@ -259,7 +259,7 @@ namespace DRAVEVIO.DTM500.Library
             Key m_key = new Key(KeyName, KeyValue);
 
             if (m_section != null)
-                m_section.Add(m_key);
+                m_section.Keys.Add(m_key);
         }
 
         public INIFileSection GetSection(string SectionName)
@@ -269,8 +269,8 @@ namespace DRAVEVIO.DTM500.Library
             while (EnumSection.MoveNext())
             {
                 // The name match ignores case, unlike the section lookups in DTGSetupHelper. The
-                // unnamed section has a null name and throws here.
-                if (((INIFileSection)EnumSection.Current).Name.ToLower() == SectionName.ToLower())
+                // unnamed section has a null name and matches no name.
+                if (String.Equals(((INIFileSection)EnumSection.Current).Name, SectionName, StringComparison.OrdinalIgnoreCase))
                     return ((INIFileSection)EnumSection.Current);
             }
 
@@ -285,8 +285,7 @@ namespace DRAVEVIO.DTM500.Library
     }
 
     /// <summary>
-    /// Keys are held in the Keys list; the ArrayList base and its Add, used by Addkey, are a
-    /// separate store that Contents never writes.
+    /// Keys are held in the Keys list, which Addkey fills and Contents writes.
     /// </summary>
     public sealed class INIFileSection : System.Collections.ArrayList
     {
