@@ -187,9 +187,9 @@ namespace DRAVEVIO.DTM500.Library
          #region try code          
          try
          {
-            LogMessageToFile("RunDTM500Patch() - DRAVEVIO DTM500 Started Patch Update");
             // Initialising the method
             Initialize();
+            LogMessageToFile("RunDTM500Patch() - DRAVEVIO DTM500 Started Patch Update");
 
 
             // Defining the variable to hold the value
@@ -389,8 +389,6 @@ namespace DRAVEVIO.DTM500.Library
          strDriverFolder = GetDriverFolder();
          strLibraryFolder = GetLibraryFolder();
          strIniFileName = GetIniFileNameWithPath();
-         // The log path exists only after Initialize, so the first log call in RunDTM500Patch has
-         // a null path; AppendAllText throws and the message goes only to Trace.
          strLogFileName = strDebugFolder + Constants.PATCH_LOG_FILE;
          strRegUnregLog = strDebugFolder + Constants.REGUNREG_LOG_FILE;
       }
@@ -552,9 +550,9 @@ namespace DRAVEVIO.DTM500.Library
       /// <param name="strDriverDTM">Driver name</param>
       private void RunRegasmForDriver(string strDTMFolder,string strDriverStartAlwView,string strDriverDTM)
       {
-          // The path points at the framework 2.0 regasm under the Windows folder, quoted so spaces
-          // in the path survive.
-          String regasm = Constants.QUOTE + strWindowsFolder + Constants.REGASM_EXE + Constants.QUOTE;
+          // The path points at the framework 2.0 regasm under the Windows folder, unquoted: it is
+          // the program's file name, not an argument.
+          String regasm = strWindowsFolder + Constants.REGASM_EXE;
 
           String strDLLFileName, strTLBFileName, strParam;
           // Paths are joined with no separator, so the driver folder name from the list must carry
@@ -591,7 +589,7 @@ namespace DRAVEVIO.DTM500.Library
       {
           try
           {
-              String regasm = Constants.QUOTE + strWindowsFolder + Constants.REGASM_EXE + Constants.QUOTE;
+              String regasm = strWindowsFolder + Constants.REGASM_EXE;
 
               String strDLLFileName, strDriverDLLFileName, strTLBFileName, strParam;
               strDLLFileName = strDriverFolder +
@@ -626,7 +624,7 @@ namespace DRAVEVIO.DTM500.Library
               // gacutil is expected in a Gacutil folder under TEMP; if it is absent the launch
               // fails, is logged, and the steps below still run.
               strTempFolder = Environment.GetEnvironmentVariable(Constants.TEMP_FOLDER);
-              UnstallGacutil = Constants.QUOTE + strTempFolder + Constants.GACUTIL_EXE + Constants.QUOTE;
+              UnstallGacutil = strTempFolder + Constants.GACUTIL_EXE;
               // gacutil /u takes the assembly name without the extension, so the bare driver names
               // from the list are passed here.
               uninstallParam = Constants.UNINSTALL_OPTION + strDriverDTM + Constants.SILENT_OPTION;
