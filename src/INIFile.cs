@@ -146,9 +146,9 @@ namespace DRAVEVIO.DTM500.Library
 
                     foreach (Key iniKey in iniSection.Keys)
                     {
-                        // A key with no delimiter comes back as "name=" because its value is null,
-                        // so reading and writing once adds an equals sign.
-                        contents.AppendLine(iniKey.Name + this.NameValueDelimChar + iniKey.Value);
+                        // A key read with no delimiter has a null value and is written back as
+                        // its name alone, so comment lines keep their form.
+                        contents.AppendLine(iniKey.Value == null ? iniKey.Name : iniKey.Name + this.NameValueDelimChar + iniKey.Value);
                     }
                     contents.AppendLine();
                 }

@@ -238,9 +238,12 @@ namespace DRAVEVIO.DTM500.Library
 
             // The reader is advanced once before Load, so the document is built from the reader's
             // current node onward.
-            objXmlReader.Read();
+            using (objXmlReader)
+            {
+               objXmlReader.Read();
 
-            objXMlDoc.Load(objXmlReader);
+               objXMlDoc.Load(objXmlReader);
+            }
 
             // The six lists are matched by index only, so the patch list must hold every element
             // in the same order and count for each entry. A missing element shifts every later
@@ -301,11 +304,18 @@ namespace DRAVEVIO.DTM500.Library
                          objStartAlwViewList[i].InnerText, objDriverDTMList[i].InnerText);                    
 
                      //Install Patch
-                     LaunchApplication(strPatchFile, Constants.CMD_LINE_LAUNCH_PATCH);
+                     bool bPatched = LaunchApplication(strPatchFile, Constants.CMD_LINE_LAUNCH_PATCH);
 
                      //Registration of the dlls after the patch.
-                     RunRegasmForDriver(objDriverFolderList[i].InnerText, 
-                         objStartAlwViewList[i].InnerText, objDriverDTMList[i].InnerText);
+                     bPatched = RunRegasmForDriver(objDriverFolderList[i].InnerText, 
+                         objStartAlwViewList[i].InnerText, objDriverDTMList[i].InnerText) && bPatched;
+
+                     // The new version is recorded only when the patch and the registration succeeded.
+                     if (bPatched == false)
+                     {
+                        LogMessageToFile("RunDTM500Patch() - Patch failed for " + objDTMNameList[i].InnerText);
+                        continue;
+                     }
                      
                      //Have to change the version of the FEX300 in the registry.
                      if (objDTMNameList[i].InnerText.Equals(Constants.FEX300_SECTION))
@@ -317,8 +327,6 @@ namespace DRAVEVIO.DTM500.Library
 
                      //setting the installed version in ini file
                      LogMessageToFile("DTGSetupHelper - RunDTM500Patch() : Updating the ini file for " + objDTMNameList[i].InnerText);
-                     // The new version is recorded even if the patch process failed, because
-                     // LaunchApplication logs its errors and does not report them.
                      SetIniFileValue(strIniFileName, objDTMNameList[i].InnerText, objVersionList[i].InnerText);
                   }               
                   else
@@ -364,6 +372,7 @@ namespace DRAVEVIO.DTM500.Library
               regKey = regKey.CreateSubKey(Constants.FEX300_REG_ENTRY);
 
               regKey.SetValue(Constants.REG_KEYNAME, strPatchVer);
+              regKey.Close();
           }
           catch (Exception except)
           {
@@ -448,7 +457,7 @@ namespace DRAVEVIO.DTM500.Library
             {
                string sectionName = objIniFileContent.Sections[i].Name;
 
-               if (sectionName.Equals(strSection))
+               if (String.Equals(sectionName, strSection))
                {
                   // The version is taken by position: the third key of the section, whatever its
                   // name. A section with fewer than three keys throws, and the method returns
@@ -492,7 +501,7 @@ namespace DRAVEVIO.DTM500.Library
             {
                string sectionName = objIniFileContent.Sections[i].Name;
 
-               if (sectionName.Equals(strSection))
+               if (String.Equals(sectionName, strSection))
                {
                   // The third and second keys are both set to the new version, so each file
                   // section must keep its keys in the same order as when it was read.
@@ -502,7 +511,7 @@ namespace DRAVEVIO.DTM500.Library
                }
             }
             // The whole file is written back from the parsed model, so blank lines and spacing are
-            // normalised and comments are kept only as keys without values.
+            // normalised; comments and other lines without a delimiter are written back as read.
             objIniFileContent.SaveFile(strFile);
          }
          catch (Exception exc)
@@ -516,7 +525,8 @@ namespace DRAVEVIO.DTM500.Library
       /// </summary>
       /// <param name="strFileName">File name</param>
       /// <param name="command">Additional Parameter</param>
-      private void LaunchApplication(string strFileName, string command)
+      /// <returns>True when the application ran and exited with code 0</returns>
+      private bool LaunchApplication(string strFileName, string command)
       {
          try
          {
@@ -534,11 +544,13 @@ namespace DRAVEVIO.DTM500.Library
             {
                //Wait until completing
                process.WaitForExit();
+               return process.ExitCode == 0;
             }
          }
          catch (Exception exc)
          {
             LogMessageToFile("LaunchApplication() : Exception found " + exc.Message);
+            return false;
          }
       }
 
@@ -548,7 +560,8 @@ namespace DRAVEVIO.DTM500.Library
       /// <param name="strDTMFolder">Platform folder in the drivers folder</param>
       /// <param name="strDriverStartAlwView">Driver view name</param>
       /// <param name="strDriverDTM">Driver name</param>
-      private void RunRegasmForDriver(string strDTMFolder,string strDriverStartAlwView,string strDriverDTM)
+      /// <returns>True when both assemblies were registered</returns>
+      private bool RunRegasmForDriver(string strDTMFolder,string strDriverStartAlwView,string strDriverDTM)
       {
           // The path points at the framework 2.0 regasm under the Windows folder, unquoted: it is
           // the program's file name, not an argument.
@@ -567,7 +580,7 @@ namespace DRAVEVIO.DTM500.Library
           // Each driver assembly is registered with its own type library before the second one, in
           // the reverse of the unregister order.
           strParam = Constants.QUOTE + strDLLFileName + Constants.QUOTE + Constants.TLB_OPTION + Constants.QUOTE + strTLBFileName + Constants.QUOTE + Constants.SILENT_OPTION;
-          LaunchApplication(regasm, strParam);
+          bool bRegistered = LaunchApplication(regasm, strParam);
 
           strDLLFileName = strDriverFolder +
                       Constants.DRIVER + strDTMFolder + strDriverDTM + Constants.DLL_EXTENSION;
@@ -576,7 +589,7 @@ namespace DRAVEVIO.DTM500.Library
                       Constants.DRIVER + strDTMFolder + strDriverDTM + Constants.TLB_EXTENSION;
 
           strParam = Constants.QUOTE + strDLLFileName + Constants.QUOTE + Constants.TLB_OPTION + Constants.QUOTE + strTLBFileName + Constants.QUOTE + Constants.SILENT_OPTION;
-          LaunchApplication(regasm, strParam);
+          return LaunchApplication(regasm, strParam) && bRegistered;
       }
 
       /// <summary>
@@ -635,10 +648,11 @@ namespace DRAVEVIO.DTM500.Library
               LaunchApplication(UnstallGacutil, uninstallParam);
 
               //In windows 7 the gacutil is not completly removing from gac.
-              System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM, true);
-              // Directory.Delete throws when the folder is missing, which skips the DLL deletes
-              // below; the patch is still launched afterwards.
-              System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView, true);
+              // A folder that gacutil did remove is skipped, so the DLL deletes below still run.
+              if (System.IO.Directory.Exists(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM))
+                  System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM, true);
+              if (System.IO.Directory.Exists(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView))
+                  System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView, true);
 
               //Removing the old dlls bcoz of some file in use exception
               System.IO.File.Delete(strDLLFileName);

@@ -104,6 +104,19 @@ namespace DRAVEVIO.DTM500.Library.Tests
         }
 
         [Fact]
+        public void RunDTM500Patch_FailedPatch_KeepsTheInstalledVersion()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(Constants.FEX300_REG_ENTRY, false);
+            File.WriteAllText(root + "/ProgramFiles" + Constants.INSTALLEDLOC + Constants.LIBRARY_FOLDER + "/FEX300Patch.sh", "#!/bin/sh\nexit 1\n");
+
+            new DTGSetupHelper().RunDTM500Patch();
+
+            Assert.Equal(originalIni, File.ReadAllText(iniFile));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(Constants.FEX300_REG_ENTRY));
+            Assert.Contains("Patch failed for " + Constants.FEX300_SECTION, File.ReadAllText(logFile));
+        }
+
+        [Fact]
         public void RunDTM500Patch_WithoutPatchList_ChangesNothingAndLogMessageToFileAppends()
         {
             File.Delete(Constants.XML_FILE_NAME);
