@@ -64,9 +64,9 @@ namespace DRAVEVIO.DTM500.Library
       public const string DLL_EXTENSION = ".dll";
       /// <summary> Unregister option of regasm</summary>
       public const string UNREGISTER_OPTION = " /unregister";
-      /// <summary>Constant int value denoting the installed version</summary>
-      public const int INPACKAGE = 1;
       /// <summary>Constant int value denoting the version in update package</summary>
+      public const int INPACKAGE = 1;
+      /// <summary>Constant int value denoting the installed version</summary>
       public const int INSYSTEM = 2;
       /// <summary>Constant Log Type</summary>
       public const int INFORMATION = 6;
@@ -462,7 +462,7 @@ namespace DRAVEVIO.DTM500.Library
                   // The version is taken by position: the third key of the section, whatever its
                   // name. A section with fewer than three keys throws, and the method returns
                   // null.
-                  strKeyValue = objIniFileContent.Sections[i].Keys[2].Value;
+                  strKeyValue = objIniFileContent.Sections[i].Keys[Constants.INSYSTEM].Value;
                   break;
                }
             }
@@ -505,8 +505,8 @@ namespace DRAVEVIO.DTM500.Library
                {
                   // The third and second keys are both set to the new version, so each file
                   // section must keep its keys in the same order as when it was read.
-                  objIniFileContent.Sections[i].Keys[2].Value = strKeyValue;
-                  objIniFileContent.Sections[i].Keys[1].Value = strKeyValue;
+                  objIniFileContent.Sections[i].Keys[Constants.INSYSTEM].Value = strKeyValue;
+                  objIniFileContent.Sections[i].Keys[Constants.INPACKAGE].Value = strKeyValue;
                   break;
                }
             }
@@ -719,7 +719,7 @@ namespace DRAVEVIO.DTM500.Library
          // Keeps every path part before the first folder named exactly "Library" (case-sensitive),
          // with a trailing backslash, e.g. "C:\X\Library\Bin" gives "C:\X\". With no such folder
          // the whole current directory is returned.
-         string strFolder = Environment.CurrentDirectory.ToString();
+         string strFolder = Environment.CurrentDirectory;
          String[] folderNames = strFolder.Split(Constants.SPLIT_CHARACTER);
 
          String strDriverFolderTemp = "";
