@@ -113,8 +113,7 @@ namespace DRAVEVIO.DTM500.Library
 
         public bool DeleteSection(string sectionName)
         {
-            INIFileSection section = new INIFileSection();
-            section = GetSection(sectionName);
+            INIFileSection section = GetSection(sectionName);
 
             if (section == null)
                 return false;
@@ -172,7 +171,7 @@ namespace DRAVEVIO.DTM500.Library
                     // Trim on the first line throws for text with no line, but that case is
                     // already returned above.
                     line = sr.ReadLine().Trim();
-                    string lineTrimmed = line.Trim();
+                    string lineTrimmed;
                     INIFileSection newSection = null;
 
                     do
@@ -254,24 +253,21 @@ namespace DRAVEVIO.DTM500.Library
 
         public void Addkey(string KeyName, string SectionName, string KeyValue)
         {
-            INIFileSection m_section = new INIFileSection(SectionName);
-            m_section = GetSection(SectionName);
-            Key m_key = new Key(KeyName, KeyValue);
+            INIFileSection section = GetSection(SectionName);
+            Key key = new Key(KeyName, KeyValue);
 
-            if (m_section != null)
-                m_section.Keys.Add(m_key);
+            if (section != null)
+                section.Keys.Add(key);
         }
 
         public INIFileSection GetSection(string SectionName)
         {
-            System.Collections.IEnumerator EnumSection = this.Sections.GetEnumerator();
-
-            while (EnumSection.MoveNext())
+            foreach (INIFileSection section in this.Sections)
             {
                 // The name match ignores case, unlike the section lookups in DTGSetupHelper. The
                 // unnamed section has a null name and matches no name.
-                if (String.Equals(((INIFileSection)EnumSection.Current).Name, SectionName, StringComparison.OrdinalIgnoreCase))
-                    return ((INIFileSection)EnumSection.Current);
+                if (String.Equals(section.Name, SectionName, StringComparison.OrdinalIgnoreCase))
+                    return section;
             }
 
             return null;
@@ -301,9 +297,7 @@ namespace DRAVEVIO.DTM500.Library
         #region Properties
 
         public string Name;
-        #region Properties
         public System.Collections.Generic.List<Key> Keys = new System.Collections.Generic.List<Key>();
-        #endregion
 
         #endregion
     }
