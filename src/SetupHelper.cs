@@ -649,10 +649,12 @@ namespace DRAVEVIO.DTM500.Library
 
               //In windows 7 the gacutil is not completly removing from gac.
               // A folder that gacutil did remove is skipped, so the DLL deletes below still run.
-              if (System.IO.Directory.Exists(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM))
-                  System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM, true);
-              if (System.IO.Directory.Exists(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView))
-                  System.IO.Directory.Delete(strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView, true);
+              String strGacFolder = strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverDTM;
+              if (System.IO.Directory.Exists(strGacFolder))
+                  System.IO.Directory.Delete(strGacFolder, true);
+              strGacFolder = strWindowsFolder + Constants.ASSEMBLY_GAC + strDriverStartAlwView;
+              if (System.IO.Directory.Exists(strGacFolder))
+                  System.IO.Directory.Delete(strGacFolder, true);
 
               //Removing the old dlls bcoz of some file in use exception
               System.IO.File.Delete(strDLLFileName);
